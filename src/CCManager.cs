@@ -557,6 +557,7 @@ public class CCManager : MonoBehaviour
 		DestroyCoins();
 
 		enemyContainer = new GameObject("EnemyContrainer");
+		buffManager.GetRandomConfBuff();
 
 			int counter = 0;
 			int countPoints = spawnPointsBotCount[MainRoot.Instance.userConfig.levelStage % 3].Count;
@@ -593,6 +594,13 @@ public class CCManager : MonoBehaviour
 					// this line throws.
 					coin.transform.position = bot.transform.Find("CoinPoint").position;
 					coin.transform.SetParent(coinsContainer);
+				}
+
+				GameObject buff = buffManager.GetBuff(i);
+				if (buff != null)
+				{
+					buff = Instantiate(buff, bot.transform.Find("CoinPoint").position, Quaternion.identity);
+					buff.transform.SetParent(coinsContainer);
 				}
 
                 enemyContainer.transform.SetParent(GameManagers.instance.dynamicObjectContainer);
