@@ -159,6 +159,7 @@ public static class Program
                     throw new InvalidOperationException(field + " is not shown");
                 }
                 button.onClick.Invoke();
+                Host.Frame();
                 return;
             }
         }

@@ -127,6 +127,10 @@ public static class Scenes
         Set(settings, "settingsPanel", settings.gameObject);
         Set(settings, "flags", Get<List<Sprite>>(ServiceSprites.Instance, "flags"));
         Panel(settings);
+        foreach (FieldInfo f in Fields(settings).Where(x => x.FieldType == typeof(Button)))
+        {
+            Get<Button>(settings, f.Name).transform.SetParent(settings.transform, false);
+        }
 
         var panel = Make<WCMainPanel>("WCMainPanel");
         Set(panel, "settingsPanel", settings.gameObject);

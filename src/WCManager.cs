@@ -1352,6 +1352,7 @@ public class WCManager : MonoBehaviour
                 StartCoroutine(TakeSS());
                 continueADS.SetActive(false);
             }
+            SaveDataMatch();
         }
         //Последний этап
         else
