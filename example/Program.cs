@@ -217,6 +217,22 @@ public static class Program
             UserConfig config = MainRoot.Instance.userConfig;
             line += " | coins=" + config.softCurrency + " levelStage=" + config.levelStage + " wcStage=" + config.wcStage;
         }
+        NewCameraController follow = Host.Objects.Select(o => o.GetComponent<NewCameraController>()).FirstOrDefault(c => c != null);
+        if (follow != null)
+        {
+            line += " | camera y=" + follow.transform.position.y.ToString("0.0") + " parts: " + string.Join(" ",
+                Scenes.Get<List<Transform>>(follow, "fieldParts").Select(p => p.GetComponent<SpriteRenderer>().sprite.name + "@" + p.position.y.ToString("0.0")));
+        }
+        PlayerTeamController team = Host.Objects.Select(o => o.GetComponent<PlayerTeamController>()).FirstOrDefault(c => c != null);
+        if (team != null)
+        {
+            line += " | columns:";
+            foreach (string side in new[] { "leftPoolParent", "rightPoolParent" })
+            {
+                line += " [" + string.Join(" ", Scenes.Get<Transform>(team, side).Cast<Transform>().Where(c => c.gameObject.activeSelf)
+                    .Select(c => c.localPosition.y).OrderBy(y => y).Select(y => y.ToString("0.0"))) + "]";
+            }
+        }
         if (GameManagers.instance != null)
         {
             line += " | bots: " + string.Join(" ", GameManagers.instance.listBots.Where(b => b != null).Select(b => b.name + Format(b.transform.position)));

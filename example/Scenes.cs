@@ -168,6 +168,7 @@ public static class Scenes
         Camera cam = MainCamera();
         managers.cam = cam;
         managers.ball = Ball();
+        managers.ball.GetComponent<Rigidbody2D>().isKinematic = false;
         Activate(managers);
         Activate(managers.ball);
 
