@@ -119,6 +119,7 @@ public static class Scenes
     {
         Field();
         var manager = Make<WCManager>("WCManager");
+        Set(manager, "placesSprites", new[] { Blank("Place1"), Blank("Place2"), Blank("Place3") });
         Panel(manager);
         Nest(manager, "playForCoins", "continueADS");
         Get<Button>(manager, "playForCoins").gameObject.SetActive(false);
