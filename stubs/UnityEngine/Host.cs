@@ -63,6 +63,7 @@ namespace UnityEngine
             ServiceGooglePlay.Instance.Unlocked.Clear();
             GoogleMobileAdsDemoScript.Instance.Clear();
             Lean.Localization.LeanLocalization.CurrentLanguage = "English";
+            Spine.Unity.SkeletonAnimation.DefaultDuration = 1f;
             Time.timeScale = 1f;
             Time.scaledTime = 0;
             Time.realTime = 0;
