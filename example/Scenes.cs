@@ -57,10 +57,16 @@ public static class Scenes
         Set(themes, "fieldSprites", ServiceXML.Instance.GetAllNEConfig().SelectMany(c => c.fields).Select(f => f.id).Distinct()
             .Select(id => new BotDefFieldSprites { id = id, botSprite = Blank(id + "Bot"), defaultSprite = Blank(id + "1"), defaultSprite2 = Blank(id + "2") }).ToList());
         Activate(themes);
+        foreach (Component kept in new Component[] { sprites, fonts, themes })
+        {
+            Object.DontDestroyOnLoad(kept);
+        }
     }
 
+    // Loads the scene as SceneManager would: what the preloader kept stays, the rest goes.
     public static void Build(string scene)
     {
+        UnityEngine.SceneManagement.SceneManager.LoadScene(scene);
         Host.FlushDestroys();
         switch (scene)
         {

@@ -37,11 +37,6 @@ namespace DG.Tweening
         internal bool nested;
         internal UnityEngine.Object target;
 
-        public bool IsActive()
-        {
-            return !killed;
-        }
-
         internal static float Eased(Ease ease, float t)
         {
             switch (ease)

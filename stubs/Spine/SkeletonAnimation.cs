@@ -51,11 +51,6 @@ namespace Spine
             tracks[trackIndex] = entry;
             return entry;
         }
-
-        public TrackEntry GetCurrent(int trackIndex)
-        {
-            return tracks.TryGetValue(trackIndex, out TrackEntry entry) ? entry : null;
-        }
     }
 
     public class Skeleton
@@ -82,11 +77,6 @@ namespace Spine.Unity
         public Skeleton Skeleton
         {
             get { return skeleton; }
-        }
-
-        public AnimationState AnimationState
-        {
-            get { return state; }
         }
 
         internal override void OnCloned()

@@ -28,11 +28,6 @@ namespace UnityEngine
             Console.WriteLine(message);
         }
 
-        public static void LogWarning(object message)
-        {
-            Console.WriteLine("Warning: " + message);
-        }
-
         public static void LogError(object message)
         {
             Console.WriteLine("Error: " + message);
@@ -65,9 +60,7 @@ namespace UnityEngine
     public enum KeyCode
     {
         None,
-        Escape,
-        Space,
-        Return
+        Escape
     }
 
     public static class Input
@@ -124,11 +117,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value)
         {
             ints[key] = value;
-        }
-
-        public static bool HasKey(string key)
-        {
-            return ints.ContainsKey(key);
         }
 
         public static void DeleteAll()
@@ -221,7 +209,6 @@ namespace UnityEngine
     public class SpriteRenderer : Component
     {
         public Sprite sprite;
-        public Color color = Color.white;
     }
 
     public class MeshRenderer : Component
@@ -252,11 +239,6 @@ namespace UnityEngine
             this.width = width;
             this.height = height;
             pixels = new Color32[width * height];
-        }
-
-        public Color32 GetPixel(int x, int y)
-        {
-            return pixels[y * width + x];
         }
 
         // Nothing is drawn, so the screen is blank: the rect reads as opaque black.

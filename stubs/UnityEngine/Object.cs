@@ -78,14 +78,6 @@ namespace UnityEngine
             return Clone(original, new Transform.Placement { position = position, rotation = rotation });
         }
 
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            T clone = Clone(original, null);
-            GameObject go = clone as GameObject ?? (clone as Component).gameObject;
-            go.transform.SetParent(parent, false);
-            return clone;
-        }
-
         internal Object ShallowCopy()
         {
             Object copy = (Object)MemberwiseClone();
