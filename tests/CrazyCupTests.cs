@@ -67,6 +67,14 @@ public class CrazyCupTests : SceneTest
         Assert.Equal(0f, Time.timeScale);
         Assert.Equal("VICTORY", Text(Manager, "titleEndMatch"));
         Assert.Equal(60f, Save.saveTimeCC);
+
+        Wait(3f);
+        Program.Click("shareBtn");
+        string shared = Assert.Single(NativeShare.Sent);
+        string file = shared.Substring(6, shared.IndexOf(" subject=") - 6);
+        Assert.Equal(new byte[] { 137, 80, 78, 71 }, System.IO.File.ReadAllBytes(file).Take(4));
+        Program.Click("backMenu");
+        Assert.True(Scenes.Get<CCRewardPanel>(Manager, "cCRewardPanel").gameObject.activeSelf);
     }
 
     [Fact]
