@@ -72,7 +72,7 @@ public static class Program
                 }
                 Console.WriteLine(State());
             }
-            catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException || e is InvalidOperationException)
+            catch (Exception e)
             {
                 Console.WriteLine("error: " + e.Message);
             }
@@ -105,7 +105,7 @@ public static class Program
                 Host.Frame();
                 break;
             case "ball":
-                BallController ball = GameManagers.instance.ball;
+                BallController ball = Find<BallController>();
                 ball.transform.position = new Vector3(float.Parse(words[1]), float.Parse(words[2]));
                 ball.Velocity(new Vector2(float.Parse(words[3]), float.Parse(words[4])));
                 break;
