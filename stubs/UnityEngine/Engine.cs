@@ -17,8 +17,6 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
         public static float timeScale { get; set; } = 1f;
-        public static float time { get { return (float)scaledTime; } }
-        public static float unscaledTime { get { return (float)realTime; } }
     }
 
     public static class Debug

@@ -168,7 +168,7 @@ namespace UnityEngine
                             go.AddComponent<UI.Image>();
                             go.AddComponent<RectTransform>();
                         }
-                        f.SetValue(owner, c is RectTransform ? go.transform : c);
+                        f.SetValue(owner, c);
                         go.SetActive(true);
                     }
                 }
