@@ -166,7 +166,7 @@ public static class Program
         throw new ArgumentException("no button " + field);
     }
 
-    private static T Find<T>() where T : Component
+    public static T Find<T>() where T : Component
     {
         T found = Host.Objects.Select(o => o.GetComponent<T>()).FirstOrDefault(c => c != null);
         if (found == null)

@@ -55,7 +55,7 @@ public abstract class SceneTest : IDisposable
 
     protected static T Find<T>() where T : Component
     {
-        return Host.Objects.Select(o => o.GetComponent<T>()).FirstOrDefault(c => c != null);
+        return Program.Find<T>();
     }
 
     protected static string Text(object panel, string field)
