@@ -145,25 +145,24 @@ public static class Program
         return true;
     }
 
-    // Clicks the button that a scene panel holds in the field of that name, if it is shown.
+    // Clicks the shown button that a scene panel or popup holds in the field of that name.
     public static void Click(string field)
     {
-        foreach (MonoBehaviour panel in Panels())
+        bool hidden = false;
+        IEnumerable<MonoBehaviour> popups = Host.Objects.SelectMany(o => new MonoBehaviour[] { o.GetComponent<PopUpUI>(), o.GetComponent<CCRewardPanel>() });
+        foreach (MonoBehaviour panel in Panels().Concat(popups.Where(m => m != null).ToList()))
         {
             FieldInfo f = Scenes.Fields(panel).FirstOrDefault(x => x.Name == field && x.FieldType == typeof(Button));
             var button = f == null ? null : (Button)f.GetValue(panel);
-            if (button != null)
+            if (button != null && button.gameObject.activeInHierarchy)
             {
-                if (!button.gameObject.activeInHierarchy)
-                {
-                    throw new InvalidOperationException(field + " is not shown");
-                }
                 button.onClick.Invoke();
                 Host.Frame();
                 return;
             }
+            hidden |= button != null;
         }
-        throw new ArgumentException("no button " + field);
+        throw hidden ? new InvalidOperationException(field + " is not shown") : new ArgumentException("no button " + field);
     }
 
     public static T Find<T>() where T : Component

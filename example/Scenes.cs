@@ -134,10 +134,7 @@ public static class Scenes
         Set(settings, "settingsPanel", settings.gameObject);
         Set(settings, "flags", Get<List<Sprite>>(ServiceSprites.Instance, "flags"));
         Panel(settings);
-        foreach (FieldInfo f in Fields(settings).Where(x => x.FieldType == typeof(Button)))
-        {
-            Get<Button>(settings, f.Name).transform.SetParent(settings.transform, false);
-        }
+        Adopt(settings);
 
         var panel = Make<WCMainPanel>("WCMainPanel");
         Set(panel, "settingsPanel", settings.gameObject);
@@ -387,6 +384,7 @@ public static class Scenes
             else if (value is PopUpUI || value is WCWinAnimation || value is CCWinAnimation || value is CCRewardPanel)
             {
                 Host.Fill((Component)value);
+                Adopt((Component)value);
                 ((Component)value).gameObject.SetActive(false);
             }
         }
@@ -397,6 +395,15 @@ public static class Scenes
         Nest(owner, "shareBtn", "sharePopup");
         Nest(owner, "resumeBtn", "pausePopup");
         Nest(owner, "backBtnPause", "pausePopup");
+    }
+
+    // The owner's buttons sit in it, so they are shown only while it is.
+    private static void Adopt(Component owner)
+    {
+        foreach (FieldInfo f in Fields(owner).Where(x => x.FieldType == typeof(Button)))
+        {
+            Get<Button>(owner, f.Name).transform.SetParent(owner.transform, false);
+        }
     }
 
     private static void Nest(object owner, string child, string parent)

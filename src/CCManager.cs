@@ -47,6 +47,7 @@ public class CCManager : MonoBehaviour
     private float                                       matchTime;
     private GameObject                                  enemyContainer;
     private float                                       timerMatchTick;
+    private Coroutine                                   matchTimer;
     private Sequence                                    tweenDelay;
     private bool                                        isNoSave;
 
@@ -986,11 +987,11 @@ public class CCManager : MonoBehaviour
 
 		// In sudden death (isLastRound) no clock runs; the match ends only on the next goal, in
 		// SetPlayerGoal or SetEnemyGoal.
-		if (!isLastRound)
+		if (!isLastRound && matchTimer == null)
 		{
-			// Starts from timerMatch, not from the time left, so every round after a goal restarts
-			// the full match time; timerMatch changes only in Init and EndMatch.
-			StartCoroutine(StartMatchTimer(timerMatch, EndMatch));
+			// After a goal the frozen clock goes on from the time left; a new one starts from
+			// timerMatch only when none runs (first round, rematch, resumed save).
+			matchTimer = StartCoroutine(StartMatchTimer(timerMatch, EndMatch));
 		}
 
 		isStartGame                     = true;
@@ -1196,6 +1197,7 @@ public class CCManager : MonoBehaviour
 		// Also stops a running StartMatchTimer, so it cannot call EndMatch again, and stops a
 		// pending NextRound.
 		StopAllCoroutines();
+		matchTimer = null;
 		GameManagers.instance.ball.IsKinematic(true);
 		DOTween.KillAll();
 		StopSSTweens();

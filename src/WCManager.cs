@@ -192,6 +192,7 @@ public class WCManager : MonoBehaviour
 
     //Теням
     private float timerMatchTick;
+    private Coroutine matchTimer;
     private Sequence tweenDelay;
     
     //Не сохранять матч
@@ -1017,9 +1018,10 @@ public class WCManager : MonoBehaviour
         isTickTimer = true;
         GameManagers.instance.ball.AddVelocity(0);
         // In the last round (golden ball) no clock is started, so the round ends only with a goal.
-        if (!isLastRound)
+        // After a goal the frozen clock goes on from the time left; a new one starts only when none runs.
+        if (!isLastRound && matchTimer == null)
         {
-            StartCoroutine(StartMatchTimer(timerMatch, EndMatch));
+            matchTimer = StartCoroutine(StartMatchTimer(timerMatch, EndMatch));
         }
         isStartGame = true;
         pauseBtn.gameObject.SetActive(true);
@@ -1201,6 +1203,7 @@ public class WCManager : MonoBehaviour
         GameManagers.instance.isScrollPlayerController = false;
         GameManagers.instance.countCollisionBots = 0;
         StopAllCoroutines();
+        matchTimer = null;
         GameManagers.instance.ball.IsKinematic(true);
 
         DOTween.KillAll();

@@ -28,23 +28,34 @@ public class CrazyCupTests : SceneTest
     }
 
     [Fact]
-    public void GoalsScoreForTheRightSidePayCoinsAndStartTheNextRound()
+    public void GoalsScoreForTheRightSidePayCoinsAndTheClockGoesOnFromTheTimeLeft()
     {
         Start("crazycup");
         Wait(2.5f);
+        Put(0, 0);
+        Wait(20f);
         Put(0, 8.6f, 0, 10);
         Wait(0.1f);
         Assert.Equal("1:0", Text(Manager, "scoreGoalText"));
         Assert.Equal(3, Save.softCurrency);
         Assert.Equal("3", Text(Manager, "softCurrency"));
         Assert.True(Body.isKinematic);
+        int left = int.Parse(Text(Manager, "matchTimerText"));
 
         Wait(4.5f);
         Assert.False(Body.isKinematic);
+        Assert.InRange(int.Parse(Text(Manager, "matchTimerText")), left - 1, left);
         Put(0, -8.6f, 0, -10);
         Wait(0.1f);
         Assert.Equal("1:1", Text(Manager, "scoreGoalText"));
         Assert.Equal(3, Save.softCurrency);
+
+        Wait(4.5f);
+        Put(0, 0);
+        Wait(int.Parse(Text(Manager, "matchTimerText")) - 1.5f);
+        Assert.Equal(1f, Time.timeScale);
+        Wait(2f);
+        Assert.True(Shown(Manager, "goldenBallPopup"));
     }
 
     [Fact]
@@ -75,6 +86,10 @@ public class CrazyCupTests : SceneTest
         Assert.Equal(new byte[] { 137, 80, 78, 71 }, System.IO.File.ReadAllBytes(file).Take(4));
         Program.Click("backMenu");
         Assert.True(Scenes.Get<CCRewardPanel>(Manager, "cCRewardPanel").gameObject.activeSelf);
+        Program.Click("continueBtn");
+        Assert.Equal("CrazyCupMenu", Host.LoadedScene);
+        Assert.False(Save.ccRewardisReady);
+        Assert.Equal(1f, Time.timeScale);
     }
 
     [Fact]
@@ -125,6 +140,8 @@ public class CrazyCupTests : SceneTest
         Program.Click("playADS");
         Assert.Equal("Not enough coins", Scenes.Get<TMPro.TextMeshProUGUI>(Scenes.Get<PopUpUI>(Manager, "popUp"), "text").text);
         Assert.Equal(0f, Time.timeScale);
+        Program.Click("closeBtn");
+        Assert.False(Shown(Manager, "popUp"));
 
         Save.softCurrency = 250;
         Program.Click("playADS");
