@@ -19,12 +19,13 @@ public static class Program
         CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         if (args.Length == 0 || !Scenes.Names.Contains(args[0]))
         {
-            Console.Error.WriteLine("usage: Example <" + string.Join("|", Scenes.Names) + "> [--data DIR] [--seed N] [--pref key=value]... [--language NAME]");
+            Console.Error.WriteLine("usage: Example <" + string.Join("|", Scenes.Names) + "> [--data DIR] [--seed N] [--pref key=value]... [--language NAME] [--onehanded]");
             return 2;
         }
         string data = Path.Combine(Directory.GetCurrentDirectory(), "data");
         int? seed = null;
         string language = null;
+        bool onehanded = false;
         var prefs = new Dictionary<string, int>();
         for (int i = 1; i < args.Length; i++)
         {
@@ -44,6 +45,9 @@ public static class Program
                 case "--language":
                     language = value;
                     break;
+                case "--onehanded":
+                    onehanded = true;
+                    continue;
                 default:
                     Console.Error.WriteLine("unknown option " + args[i]);
                     return 2;
@@ -51,7 +55,7 @@ public static class Program
             i++;
         }
 
-        Scenes.Startup(data, seed, prefs, language);
+        Scenes.Startup(data, seed, prefs, language, onehanded);
         Scenes.Build(args[0]);
         Host.Frame();
         Console.WriteLine(State());
@@ -192,7 +196,7 @@ public static class Program
             foreach (FieldInfo f in Scenes.Fields(panel).Where(x => x.IsPublic || x.GetCustomAttribute<SerializeField>() != null))
             {
                 object value = f.GetValue(panel);
-                if (value is TextMeshProUGUI text && text.gameObject.activeInHierarchy && text.text.Length > 0)
+                if (value is TextMeshProUGUI text && text.gameObject.activeInHierarchy && !string.IsNullOrEmpty(text.text))
                 {
                     texts.Add(f.Name + "=\"" + text.text + "\"");
                 }

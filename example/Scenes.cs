@@ -18,8 +18,8 @@ public static class Scenes
     private static readonly string[] Hud = { "softCurrency", "matchTimerText", "scoreGoalText", "txtSoftCurrency" };
 
     // A fresh world and the objects the preloader and menus leave behind: the save, the sprites,
-    // the fonts and the endless field themes.
-    public static void Startup(string dataDir, int? seed = null, Dictionary<string, int> prefs = null, string language = null)
+    // the fonts and the endless field themes, and the menu's one-hand setting.
+    public static void Startup(string dataDir, int? seed = null, Dictionary<string, int> prefs = null, string language = null, bool onehanded = false)
     {
         Host.Reset();
         Application.persistentDataPath = dataDir;
@@ -38,6 +38,7 @@ public static class Scenes
         }
 
         Activate(Make<MainRoot>("MainRoot"));
+        MainRoot.Instance.onehanded = onehanded;
         Activate(Make<Preloader>("Preloader"));
 
         var sprites = Make<ServiceSprites>("ServiceSprites");
@@ -178,9 +179,11 @@ public static class Scenes
 
         var follow = cam.gameObject.AddComponent<NewCameraController>();
         Set(follow, "gatePlayer", Gate("GatePlayer", -8.7f));
-        Set(follow, "botFieldPart", Part("BotFieldPart", -9.48f));
-        Set(follow, "fieldParts", Enumerable.Range(0, 4).Select(i => Part("FieldPart" + i, i * 9.48f)).ToList());
-        Set(follow, "fieldPartsCopy", Enumerable.Range(0, 4).Select(i => Part("FieldPartCopy" + i, i * 9.48f)).ToList());
+        // The four parts end at 42.66, where NewCameraController starts moving them up one part
+        // height (9.48) at a time; the bottom part sits right below them.
+        Set(follow, "botFieldPart", Part("BotFieldPart", 4.74f));
+        Set(follow, "fieldParts", Enumerable.Range(0, 4).Select(i => Part("FieldPart" + i, 14.22f + i * 9.48f)).ToList());
+        Set(follow, "fieldPartsCopy", Enumerable.Range(0, 4).Select(i => Part("FieldPartCopy" + i, 14.22f + i * 9.48f)).ToList());
         Set(follow, "fieldCenter", new GameObject("FieldCenter"));
         Activate(cam);
 

@@ -126,6 +126,9 @@ public class CrazyCupTests : SceneTest
         Put(0, 0);
         Wait(3f);
         Assert.True(Shown(Manager, "continueADS"));
+        Put(0, 8.6f, 0, 10);
+        Wait(0.5f);
+        Assert.Equal("0:1", Text(Manager, "scoreGoalText"));
         Program.Click("playADS");
         Wait(0.5f);
         Assert.Equal("0:0", Text(Manager, "scoreGoalText"));

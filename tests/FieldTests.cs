@@ -117,8 +117,7 @@ public class FieldTests : SceneTest
     [Fact]
     public void OneHandModeScrollsBothColumns()
     {
-        Scenes.Startup(data, 1);
-        MainRoot.Instance.onehanded = true;
+        Scenes.Startup(data, 1, null, null, true);
         Scenes.Build("endless");
         Host.Frame();
         Dictionary<Transform, float> left = Column("leftPoolParent");
@@ -139,7 +138,9 @@ public class FieldTests : SceneTest
         Put(0, 0, 0, 8);
         Wait(4f);
         Assert.InRange(camera.transform.position.y, 20f, 32f);
-        Assert.Contains(parts, p => p.position.y > 40f);
+        // The first moved part sits right above the last one.
+        Assert.Equal(42.66f, parts[3].position.y, 2);
+        Assert.Equal(52.14f, parts[0].position.y, 2);
         Wait(4f);
         Assert.All(parts, p => Assert.True(p.position.y > 28f));
         Assert.Contains(parts, p => !p.GetComponent<SpriteRenderer>().sprite.name.StartsWith(theme));

@@ -79,8 +79,12 @@ namespace UnityEngine
             Time.scaledTime += Time.deltaTime;
             Input.BeginFrame();
             RunStarts();
-            Physics2D.Step();
-            Broadcast("FixedUpdate");
+            // As in Unity, neither the physics step nor FixedUpdate runs while time is stopped.
+            if (Time.timeScale > 0)
+            {
+                Physics2D.Step();
+                Broadcast("FixedUpdate");
+            }
             RunStarts();
             Broadcast("Update");
             StepCoroutines(false);
