@@ -153,8 +153,7 @@ public static class Program
     public static void Click(string field)
     {
         bool hidden = false;
-        IEnumerable<MonoBehaviour> popups = Host.Objects.SelectMany(o => new MonoBehaviour[] { o.GetComponent<PopUpUI>(), o.GetComponent<CCRewardPanel>() });
-        foreach (MonoBehaviour panel in Panels().Concat(popups.Where(m => m != null).ToList()))
+        foreach (MonoBehaviour panel in Panels(true))
         {
             FieldInfo f = Scenes.Fields(panel).FirstOrDefault(x => x.Name == field && x.FieldType == typeof(Button));
             var button = f == null ? null : (Button)f.GetValue(panel);
@@ -179,10 +178,12 @@ public static class Program
         return found;
     }
 
-    private static IEnumerable<MonoBehaviour> Panels()
+    // The scene's panels, with the popups and the reward panel when asked for.
+    private static IEnumerable<MonoBehaviour> Panels(bool popups = false)
     {
         return Host.Objects.SelectMany(o => new MonoBehaviour[] { o.GetComponent<CCManager>(), o.GetComponent<WCManager>(),
-            o.GetComponent<WCMainPanel>(), o.GetComponent<SettingsUI>(), o.GetComponent<WCPlayOffScroll>() }).Where(m => m != null).ToList();
+            o.GetComponent<WCMainPanel>(), o.GetComponent<SettingsUI>(), o.GetComponent<WCPlayOffScroll>(),
+            popups ? o.GetComponent<PopUpUI>() : null, popups ? o.GetComponent<CCRewardPanel>() : null }).Where(m => m != null).ToList();
     }
 
     // One line: the scene asked for, the time scale, the panels' shown texts and panels, the save's
