@@ -1198,6 +1198,8 @@ public class CCManager : MonoBehaviour
 		// pending NextRound.
 		StopAllCoroutines();
 		matchTimer = null;
+		// A match that ends on time has no goal to clear this, so the back key would open pause.
+		isStartGame = false;
 		GameManagers.instance.ball.IsKinematic(true);
 		DOTween.KillAll();
 		StopSSTweens();
@@ -1721,8 +1723,9 @@ public class CCManager : MonoBehaviour
 
 	void PrepareScreenshot()
 	{
-		// levelStage - 1 is the stage just played, because Victory has already advanced the stage.
-		CCConfig conf = ServiceXML.Instance.GetCCConfigInfo(MainRoot.Instance.userConfig.levelStage - 1);
+		// After a win levelStage - 1 is the stage just played, because Victory has already advanced
+		// the stage; a defeat leaves it on the stage just played.
+		CCConfig conf = ServiceXML.Instance.GetCCConfigInfo(MainRoot.Instance.userConfig.levelStage - (_scorePlayer > _scoreEnemy ? 1 : 0));
 		// The player's preview is searched in the normal team sprites first, then in the cup team
 		// sprites.
 		Sprite c = ServiceSprites.Instance.GetTeamColoredPreviews().Find(q => q.name == MainRoot.Instance.userConfig.ccPlayerTeamId);
@@ -1806,14 +1809,18 @@ public class CCManager : MonoBehaviour
 		// ReadPixels is valid only after rendering finishes, so the capture must wait for the end
 		// of the frame, after the share panel has been activated and laid out.
 		yield return new WaitForEndOfFrame();
-		screenshot = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
+		// The card this capture replaces is shown nowhere else.
+		if (sharePreviewSprite != null)
+		{
+			Destroy(sharePreviewSprite.texture);
+			Destroy(sharePreviewSprite);
+		}
+		screenshot = new Texture2D(Screen.width, Screen.width, TextureFormat.RGB24, false);
 		// Copies a centred square whose side is the screen width: on a 1080x1920 screen the rect
-		// is (0, 420, 1080, 1080), so only the middle square of the frame is read, into the
-		// bottom-left corner of a texture that is screen-sized.
+		// is (0, 420, 1080, 1080), so only the middle square of the frame is read, into a
+		// texture of the same square size.
 		screenshot.ReadPixels(new Rect(0, Screen.height / 2 - Screen.width / 2, Screen.width, Screen.width), 0, 0);
 		screenshot.Apply();
-		// The sprite rect is width x width, so only the square that ReadPixels filled is used; the
-		// rest of the screen-height texture is never shown.
 		sharePreviewSprite = Sprite.Create(screenshot, new Rect(0, 0, screenshot.width, screenshot.width), new Vector2(0.5f, 0.5f), 100);
 		sharePreviewImg.sprite = sharePreviewSprite;
 
@@ -1858,7 +1865,12 @@ public class CCManager : MonoBehaviour
 
 		shareChPanel.SetActive(true);
 		yield return new WaitForEndOfFrame();
-		screenshot = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
+		if (sharePreviewSpriteCh != null)
+		{
+			Destroy(sharePreviewSpriteCh.texture);
+			Destroy(sharePreviewSpriteCh);
+		}
+		screenshot = new Texture2D(Screen.width, Screen.width, TextureFormat.RGB24, false);
 		screenshot.ReadPixels(new Rect(0, Screen.height / 2 - Screen.width / 2, Screen.width, Screen.width), 0, 0);
 		screenshot.Apply();
 		sharePreviewSpriteCh = Sprite.Create(screenshot, new Rect(0, 0, screenshot.width, screenshot.width), new Vector2(0.5f, 0.5f), 100);

@@ -54,6 +54,14 @@ public static class CSRandom
 
         for (int i = 0; i < count; i++)
         {
+            // Numbers drawn so far can leave no free one below maxCount, e.g. 1 and 3 of 5; the
+            // draw then starts again from an empty list.
+            if (Enumerable.Range(0, maxCount).All(n => ranResultNumbers.Contains(n) || ranResultNumbers.Contains(n + 1) || ranResultNumbers.Contains(n - 1)))
+            {
+                ranResultNumbers.Clear();
+                i = 0;
+            }
+
             int number;
             do
             {

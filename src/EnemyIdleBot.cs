@@ -56,14 +56,13 @@ public class EnemyIdleBot : Bot
 
     private void OnEnable()
     {
-        // Added every time the object is enabled but never removed in OnDisable, so each enable
-        // adds one more handler.
         FreezeBuff.freezeBuffCollision += FreezeBuffFreezeBuffCollision;
     }
 
     private void OnDisable()
     {
         GameManagers.ballCollisionWall -= SetZeroNumberPass;
+        FreezeBuff.freezeBuffCollision -= FreezeBuffFreezeBuffCollision;
     }
 
     private void FreezeBuffFreezeBuffCollision()
@@ -176,10 +175,8 @@ public class EnemyIdleBot : Bot
                     // The target is recomputed after the wait because the ball has moved to
                     // pointLeg and the receiver has kept running.
                     calcutePass = CalculateDynamicBotPass(pos, obj);
-                    // The velocity here is the raw offset to the target, not normalized. A longer
-                    // pass therefore travels faster, unlike the clears and shots below, which have
-                    // magnitude 10.
-                    rb.velocity = calcutePass;
+                    // The pass travels at ballSpeed, the speed that the lead time assumes.
+                    rb.velocity = calcutePass.normalized * GameManagers.instance.ballSpeed;
                 }
                 else
                 {

@@ -273,7 +273,8 @@ public class EnemyMoveBot : Bot
                     yield return new WaitForSecondsRealtime(0.3f);
 
                     calcutePass = CalculateDynamicBotPass(pos, obj);
-                    rb.velocity = calcutePass;
+                    // The pass travels at ballSpeed, the speed that the lead time assumes.
+                    rb.velocity = calcutePass.normalized * GameManagers.instance.ballSpeed;
                 }
                 else
                 {

@@ -274,7 +274,7 @@ public class PlayerTeamController : MonoBehaviour
     /// </summary>
     public void ResetLeftSideForTutorial()
     {
-        if(leftScrollActive.Count > 3)
+        while(leftScrollActive.Count > 3)
         {
             leftScrollActive[leftScrollActive.Count - 1].gameObject.SetActive(false);
             leftScrollPooled.Add(leftScrollActive[leftScrollActive.Count - 1]);

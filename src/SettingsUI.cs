@@ -44,9 +44,8 @@ public class SettingsUI : MonoBehaviour
 
     void Start ()
     {
-        // Subscriptions are added in Start but removed in OnDisable, so after the object is
-        // disabled and enabled again these handlers and the button listeners stay unregistered
-        // until a new instance starts.
+        // Subscriptions are added in Start and removed in OnDestroy, so they outlast the panel
+        // being hidden and shown again.
         ServiceGooglePlay.OnGooglePlayConnected += UnfadeGoogleBtn;
         IAPManager.NoAdsPurch += RemoveNoAdsBtn;
         IAPManager.PurchErr += RemoveAddsErr;
@@ -123,7 +122,7 @@ public class SettingsUI : MonoBehaviour
         playGamesBTN.GetComponent<Image>().color = new Color(1, 1, 1, 1);
     }
 
-    void OnDisable ()
+    void OnDestroy ()
     {
         ServiceGooglePlay.OnGooglePlayConnected -= UnfadeGoogleBtn;
         IAPManager.NoAdsPurch -= RemoveNoAdsBtn;

@@ -29,8 +29,8 @@ public class WCMainPanel : MonoBehaviour
     void OnEnable()
     {
 		btnSettings.onClick.AddListener (OpenSettings);
-        // Unlike SettingsUI, this class subscribes in OnEnable and unsubscribes in OnDisable, so
-        // re-enabling restores every handler.
+        // Unlike SettingsUI, which keeps its handlers from Start to OnDestroy, this class subscribes
+        // in OnEnable and unsubscribes in OnDisable, so re-enabling restores every handler.
         UserConfig.OnSoftCurrencyAmountChanged += RenderSoftCurrency;
         btnHome.onClick.AddListener(ReturnMainMenu);
 

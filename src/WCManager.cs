@@ -1204,6 +1204,8 @@ public class WCManager : MonoBehaviour
         GameManagers.instance.countCollisionBots = 0;
         StopAllCoroutines();
         matchTimer = null;
+        // A match that ends on time has no goal to clear this, so the back key would open pause.
+        isStartGame = false;
         GameManagers.instance.ball.IsKinematic(true);
 
         DOTween.KillAll();
@@ -1838,7 +1840,13 @@ public class WCManager : MonoBehaviour
         sharePanel.transform.localPosition = Vector3.zero;
         sharePanel.transform.localScale = Vector3.one;
         yield return new WaitForEndOfFrame();
-        screenshot = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
+        // The card this capture replaces is shown nowhere else.
+        if (sharePreviewSprite != null)
+        {
+            Destroy(sharePreviewSprite.texture);
+            Destroy(sharePreviewSprite);
+        }
+        screenshot = new Texture2D(Screen.width, Screen.width, TextureFormat.RGB24, false);
         screenshot.ReadPixels(new Rect(0, (Screen.height / 2) - (Screen.width / 2), Screen.width, Screen.width), 0, 0);
         screenshot.Apply();
         sharePreviewSprite = Sprite.Create(screenshot, new Rect(0.0f, 0.0f, screenshot.width, screenshot.width), new Vector2(0.5f, 0.5f), 100.0f);
@@ -1896,7 +1904,12 @@ public class WCManager : MonoBehaviour
         yield return new WaitForSecondsRealtime(1);
         shareChPanel.SetActive(true);
         yield return new WaitForEndOfFrame();
-        screenshot = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
+        if (sharePreviewSpriteCh != null)
+        {
+            Destroy(sharePreviewSpriteCh.texture);
+            Destroy(sharePreviewSpriteCh);
+        }
+        screenshot = new Texture2D(Screen.width, Screen.width, TextureFormat.RGB24, false);
         screenshot.ReadPixels(new Rect(0, (Screen.height / 2) - (Screen.width / 2), Screen.width, Screen.width), 0, 0);
         screenshot.Apply();
         sharePreviewSpriteCh = Sprite.Create(screenshot, new Rect(0.0f, 0.0f, screenshot.width, screenshot.width), new Vector2(0.5f, 0.5f), 100.0f);

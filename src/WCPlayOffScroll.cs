@@ -46,9 +46,8 @@ public class WCPlayOffScroll : MonoBehaviour, IBeginDragHandler, IEndDragHandler
                     targetValue = targetValue + step;
 
                     // The stop at index childCount - 2 is skipped in both directions, matching the
-                    // element that MoveTo leaves out. The exact float comparison only matches when
-                    // the repeated additions equal the product exactly.
-                    if (targetValue == step * (content.childCount - 2))
+                    // element that MoveTo leaves out.
+                    if (Mathf.Approximately(targetValue, step * (content.childCount - 2)))
                     {
                         targetValue = targetValue + step;
                     }
@@ -61,7 +60,7 @@ public class WCPlayOffScroll : MonoBehaviour, IBeginDragHandler, IEndDragHandler
                 {
                     targetValue = targetValue - step;
 
-                    if (targetValue == step * (content.childCount - 2))
+                    if (Mathf.Approximately(targetValue, step * (content.childCount - 2)))
                     {
                         targetValue = targetValue - step;
                     }

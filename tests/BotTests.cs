@@ -87,11 +87,14 @@ public class BotTests : SceneTest
         Assert.InRange(xs.Min(), root - 1.51f, root + 1.51f);
         Assert.InRange(xs.Max(), root - 1.51f, root + 1.51f);
 
+        // The pass flies at ballSpeed and reaches the route where the walker is by then.
         Vector2 pass = KickFrom(Bots[k - 1]);
-        Vector2 aim = (Vector2)Ball.transform.position + pass;
-        Assert.Equal(Pos(walker).y, aim.y, 3);
+        Assert.Equal(10f, pass.magnitude, 3);
+        float t = (Pos(walker).y - Ball.transform.position.y) / pass.y;
+        Vector2 aim = (Vector2)Ball.transform.position + pass * t;
         Assert.InRange(aim.x, root - 1.51f, root + 1.51f);
         Assert.True(Mathf.Abs(aim.x - Pos(walker).x) > 0.05f);
+        Assert.InRange(Vector2.Distance(aim, walker.GetComponent<EnemyMoveBot>().CalculatePredefinePath(t)), 0f, 0.25f);
 
         Transform freeze = Find<FreezeBuff>().transform;
         Put(freeze.position.x, freeze.position.y);

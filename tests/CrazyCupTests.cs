@@ -83,7 +83,10 @@ public class CrazyCupTests : SceneTest
         Program.Click("shareBtn");
         string shared = Assert.Single(NativeShare.Sent);
         string file = shared.Substring(6, shared.IndexOf(" subject=") - 6);
-        Assert.Equal(new byte[] { 137, 80, 78, 71 }, System.IO.File.ReadAllBytes(file).Take(4));
+        byte[] png = System.IO.File.ReadAllBytes(file);
+        Assert.Equal(new byte[] { 137, 80, 78, 71 }, png.Take(4));
+        // The card is the square read from the screen: its width and height are equal.
+        Assert.Equal(png.Skip(16).Take(4), png.Skip(20).Take(4));
         Program.Click("backMenu");
         Assert.True(Scenes.Get<CCRewardPanel>(Manager, "cCRewardPanel").gameObject.activeSelf);
         Program.Click("continueBtn");
@@ -150,6 +153,28 @@ public class CrazyCupTests : SceneTest
         Program.Click("playADS");
         Assert.Equal(50, Save.softCurrency);
         Assert.Equal("0:0", Text(Manager, "scoreGoalText"));
+    }
+
+    [Fact]
+    public void DefeatOnTimeIgnoresTheBackKeyAndSharesTheOpponentJustPlayed()
+    {
+        WriteSave(c =>
+        {
+            c.levelStage = 3;
+            c.saveTimeCC = 3;
+            c.saveScoreEnemyCC = 1;
+        });
+        Start("crazycup", 1, null, ("ads_rate", 0));
+        Wait(2.5f);
+        Put(0, 0);
+        Wait(3f);
+        Assert.True(Shown(Manager, "continueADS"));
+        Program.Run(new[] { "key", "escape" });
+        Assert.False(Shown(Manager, "pausePopup"));
+
+        Wait(10.5f);
+        Assert.True(Shown(Manager, "sharePopup"));
+        Assert.Equal("PIRATES", Scenes.Get<TMPro.TextMeshProUGUI>(Manager, "team2Txt").text);
     }
 
     [Fact]

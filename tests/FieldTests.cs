@@ -115,6 +115,19 @@ public class FieldTests : SceneTest
     }
 
     [Fact]
+    public void TutorialResetLeavesThreeLeftPlayersOneSpacingApart()
+    {
+        Scenes.Startup(data, 1, null, null);
+        Scenes.Build("endless");
+        // A camera of size 5 holds five players a column.
+        Camera.main.orthographicSize = 5;
+        Host.Frame();
+        Assert.Equal(5, Column("leftPoolParent").Count);
+        Find<PlayerTeamController>().ResetLeftSideForTutorial();
+        Assert.Equal(new[] { -3.333f, 0f, 3.333f }, Column("leftPoolParent").Values.OrderBy(y => y).Select(y => (float)System.Math.Round(y, 3)));
+    }
+
+    [Fact]
     public void OneHandModeScrollsBothColumns()
     {
         Scenes.Startup(data, 1, null, null, true);

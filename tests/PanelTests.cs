@@ -46,6 +46,9 @@ public class PanelTests : SceneTest
 
         Program.Click("okBTN");
         Assert.False(Settings.gameObject.activeSelf);
+        Program.Click("btnSettings");
+        Program.Click("soundBTN");
+        Assert.True(Save.isSound);
 
         Start("worldcup", 1, "Chinese");
         Program.Click("btnSettings");

@@ -82,6 +82,7 @@ public class RuleTests : SceneTest
             List<int> numbers = CSRandom.GetRandomNumbers(3, 7);
             Assert.Equal(3, numbers.Distinct().Count());
             Assert.All(numbers, n => Assert.DoesNotContain(n + 1, numbers));
+            Assert.Equal(new[] { 0, 2, 4 }, CSRandom.GetRandomNumbers(3, 5).OrderBy(n => n));
         }
     }
 }

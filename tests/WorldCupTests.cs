@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -32,11 +33,19 @@ public class WorldCupTests : SceneTest
         Wait(3f);
         Assert.Equal(1, Group("BRA").lost);
         Assert.Equal(3, Group("ARG").points);
+        Program.Run(new[] { "key", "escape" });
+        Assert.False(Shown(Manager, "pausePopup"));
 
+        // A goal freezes the one clock and the next round goes on from the time left.
         Program.Click("playADS");
         Wait(2.5f);
+        Put(0, 0);
+        Wait(20f);
         Put(0, 8.6f, 0, 10);
+        Wait(0.1f);
+        int left = int.Parse(Text(Manager, "matchTimerText"));
         Wait(5f);
+        Assert.InRange(int.Parse(Text(Manager, "matchTimerText")), left - 4, left - 2);
         Put(0, 0);
         Wait(60f);
         Assert.Equal(new[] { 1, 1, 0, 3, 1, 0 }, new[] { Group("BRA").played, Group("BRA").won, Group("BRA").lost, Group("BRA").points, Group("BRA").goalsFor, Group("BRA").goalsAgainst });
@@ -66,6 +75,13 @@ public class WorldCupTests : SceneTest
         Wait(3f);
         Game game = Save.wcPlayOffGames[0];
         Assert.Equal((1, 2), (game.score1, game.score2));
+
+        Wait(3f);
+        Program.Click("shareBtn");
+        string shared = Assert.Single(NativeShare.Sent);
+        byte[] png = System.IO.File.ReadAllBytes(shared.Substring(6, shared.IndexOf(" subject=") - 6));
+        // The card is the square read from the screen: its width and height are equal.
+        Assert.Equal(png.Skip(16).Take(4), png.Skip(20).Take(4));
     }
 
     [Fact]

@@ -197,8 +197,10 @@ namespace UnityEngine
     {
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
-            return new Sprite { name = texture != null ? texture.name : null };
+            return new Sprite { name = texture != null ? texture.name : null, texture = texture };
         }
+
+        public Texture2D texture { get; private set; }
     }
 
     public class SpriteRenderer : Component

@@ -421,6 +421,10 @@ namespace UnityEngine
                     c.destroyed = true;
                     c.gameObject.components.Remove(c);
                 }
+                else
+                {
+                    obj.destroyed = true;
+                }
             }
         }
 

@@ -247,6 +247,12 @@ namespace UnityEngine
         public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
         public static float Clamp01(float value) { return value < 0 ? 0 : value > 1 ? 1 : value; }
 
+        // Equal up to a few units of float rounding, relative to the larger value.
+        public static bool Approximately(float a, float b)
+        {
+            return Math.Abs(a - b) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), float.Epsilon * 8);
+        }
+
         public static float Lerp(float a, float b, float t)
         {
             return a + (b - a) * Clamp01(t);
