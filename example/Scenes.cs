@@ -389,6 +389,11 @@ public static class Scenes
                 Host.Fill((Component)value);
                 Adopt((Component)value);
                 ((Component)value).gameObject.SetActive(false);
+                if (value is PopUpUI)
+                {
+                    // A panel's popup sits inside the panel, so it hides with it.
+                    ((Component)value).transform.SetParent(owner.transform, false);
+                }
             }
         }
         Nest(owner, "playADS", "continueADS");
