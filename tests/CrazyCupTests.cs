@@ -81,9 +81,7 @@ public class CrazyCupTests : SceneTest
 
         Wait(3f);
         Program.Click("shareBtn");
-        string shared = Assert.Single(NativeShare.Sent);
-        string file = shared.Substring(6, shared.IndexOf(" subject=") - 6);
-        byte[] png = System.IO.File.ReadAllBytes(file);
+        byte[] png = SharedImage();
         Assert.Equal(new byte[] { 137, 80, 78, 71 }, png.Take(4));
         // The card is the square read from the screen: its width and height are equal.
         Assert.Equal(png.Skip(16).Take(4), png.Skip(20).Take(4));

@@ -70,6 +70,13 @@ public abstract class SceneTest : IDisposable
         return (value as GameObject ?? ((Component)value).gameObject).activeInHierarchy;
     }
 
+    // The bytes of the one image handed to the share sheet.
+    protected static byte[] SharedImage()
+    {
+        string shared = Assert.Single(NativeShare.Sent);
+        return File.ReadAllBytes(shared.Substring(6, shared.IndexOf(" subject=") - 6));
+    }
+
     protected static void Put(float x, float y, float vx = 0, float vy = 0)
     {
         Ball.transform.position = new Vector3(x, y);

@@ -78,8 +78,7 @@ public class WorldCupTests : SceneTest
 
         Wait(3f);
         Program.Click("shareBtn");
-        string shared = Assert.Single(NativeShare.Sent);
-        byte[] png = System.IO.File.ReadAllBytes(shared.Substring(6, shared.IndexOf(" subject=") - 6));
+        byte[] png = SharedImage();
         // The card is the square read from the screen: its width and height are equal.
         Assert.Equal(png.Skip(16).Take(4), png.Skip(20).Take(4));
     }
