@@ -52,7 +52,7 @@ public class BuffManager : MonoBehaviour
     {
         var tempList = ServiceXML.Instance.GetBuffLow(MainRoot.Instance.userConfig.levelStage / 6)[rndConf].typeBuff;
         // The entry must carry an id equal to the chosen config index as well as the place.
-        var finded = tempList.Find(x => x.id == (rndConf) && x.place == place);
+        var finded = tempList.Find(x => x.id == rndConf && x.place == place);
 
 
         var tempBuffType = ChangeTypeBuff(finded.buff);
@@ -65,7 +65,7 @@ public class BuffManager : MonoBehaviour
     private GameObject TypeMiddleBuff(int place)
     {
         var tempList = ServiceXML.Instance.GetBuffMiddle(MainRoot.Instance.userConfig.levelStage / 6)[rndConf].typeBuff;
-        var finded = tempList.Find(x => x.id == (rndConf) && x.place == place);
+        var finded = tempList.Find(x => x.id == rndConf && x.place == place);
 
 
         var tempBuffType = ChangeTypeBuff(finded.buff);
@@ -78,7 +78,7 @@ public class BuffManager : MonoBehaviour
     private GameObject TypeHardBuff(int place)
     {
         var tempList = ServiceXML.Instance.GetBuffHard(MainRoot.Instance.userConfig.levelStage / 6)[rndConf].typeBuff;
-        var finded = tempList.Find(x => x.id == (rndConf) && x.place == place);
+        var finded = tempList.Find(x => x.id == rndConf && x.place == place);
 
 
         var tempBuffType = ChangeTypeBuff(finded.buff);

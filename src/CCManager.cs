@@ -565,17 +565,12 @@ public class CCManager : MonoBehaviour
 			for (int i = 0; i < countPoints; i++)
 			{
 				Dictionary<string, int> dictConf = ServiceXML.Instance.GetCCCongfig (config);
-				string enemyType = string.Empty;
-				GameObject prefab = null;
+				// Picks a bot type by weight from the stage configuration; the resource path is
+				// "Prefabs/Enemy/EnemyBotType" followed by that type.
+				string enemyType = ServiceWeightedRandom.From(dictConf).TakeOne("20");
+				GameObject prefab = Resources.Load<GameObject>("Prefabs/Enemy/EnemyBotType" + enemyType);
 
-				{
-					// Picks a bot type by weight from the stage configuration; the resource path
-					// is "Prefabs/Enemy/EnemyBotType" followed by that type.
-					enemyType = ServiceWeightedRandom.From(dictConf).TakeOne("20");
-					prefab = Resources.Load<GameObject>("Prefabs/Enemy/EnemyBotType" + enemyType);
-				}
-
-				GameObject bot = Instantiate(prefab, spawnPointsBotCount[MainRoot.Instance.userConfig.levelStage % 3][i].position, Quaternion.identity) as GameObject;
+				GameObject bot = Instantiate(prefab, spawnPointsBotCount[MainRoot.Instance.userConfig.levelStage % 3][i].position, Quaternion.identity);
 				for (int a = 0; a < bot.transform.childCount; a++)
 				{
 					if (bot.transform.GetChild(a).GetComponent <Bot>() != null)
@@ -1122,7 +1117,7 @@ public class CCManager : MonoBehaviour
 
 		goalStaticText1.gameObject.SetActive(true);
 		goalStaticText1.text = title;
-		goalStaticText1.DOColor(new Color32(255, 255, 255, 255), 0.17f).SetUpdate(true).SetUpdate(true);
+		goalStaticText1.DOColor(new Color32(255, 255, 255, 255), 0.17f).SetUpdate(true);
 		goalStaticText1.transform.DOScale(new Vector3(1.2f, 1.2f, 1f), 0.17f).SetEase(Ease.OutCubic).OnComplete(() =>
 		{
 			goalStaticText1.transform.DOScale(new Vector3(1f, 1f, 1f), 0.25f).SetEase(Ease.InCubic).SetUpdate(true);
@@ -1507,7 +1502,7 @@ public class CCManager : MonoBehaviour
 
         // The "00" format rounds the float to whole seconds, so 9.6 shows as "10" while
         // TimeSpan.Seconds above still reads 9.
-        matchTimerText.text = string.Format("{0}", time.ToString("00"));
+        matchTimerText.text = time.ToString("00");
 	}
 
 	public void SetPause(bool isFlag)

@@ -121,8 +121,8 @@ public class EnemyIdleBot : Bot
                 // configured complexity.
                 if (MainRoot.Instance.userConfig.wcStage < 3)
                 {
-                    int complexity = (int)ServiceXML.Instance.GetWCComplexity(MainRoot.Instance.userConfig.wcEnemyTeamId);
-                    countPass = ServiceXML.Instance.WCGetCountPass((int)complexity, GameManagers.instance.countCollisionBots);
+                    int complexity = ServiceXML.Instance.GetWCComplexity(MainRoot.Instance.userConfig.wcEnemyTeamId);
+                    countPass = ServiceXML.Instance.WCGetCountPass(complexity, GameManagers.instance.countCollisionBots);
                 }
                 else
                 {
@@ -131,8 +131,7 @@ public class EnemyIdleBot : Bot
             }
             else if (MainRoot.Instance.gameMode == GAMEMODE.CRAZY)
             {
-                int complexity = (int)MainRoot.Instance.userConfig.levelStage;
-                countPass = ServiceXML.Instance.CCGetCountPass((int)complexity, GameManagers.instance.countCollisionBots);
+                countPass = ServiceXML.Instance.CCGetCountPass(MainRoot.Instance.userConfig.levelStage, GameManagers.instance.countCollisionBots);
             }
            
             if (GameManagers.numberPass < countPass)

@@ -225,8 +225,8 @@ public class EnemyMoveBot : Bot
 
                 if (MainRoot.Instance.userConfig.wcStage < 3)
                 {
-                    int complexity = (int)ServiceXML.Instance.GetWCComplexity(MainRoot.Instance.userConfig.wcEnemyTeamId);
-                    countPass = ServiceXML.Instance.WCGetCountPass((int)complexity, GameManagers.instance.countCollisionBots);
+                    int complexity = ServiceXML.Instance.GetWCComplexity(MainRoot.Instance.userConfig.wcEnemyTeamId);
+                    countPass = ServiceXML.Instance.WCGetCountPass(complexity, GameManagers.instance.countCollisionBots);
                 }
                 else
                 {
@@ -235,8 +235,7 @@ public class EnemyMoveBot : Bot
             }
             else if (MainRoot.Instance.gameMode == GAMEMODE.CRAZY)
             {
-                int complexity = (int)MainRoot.Instance.userConfig.levelStage;
-                countPass = ServiceXML.Instance.CCGetCountPass((int)complexity, GameManagers.instance.countCollisionBots);
+                countPass = ServiceXML.Instance.CCGetCountPass(MainRoot.Instance.userConfig.levelStage, GameManagers.instance.countCollisionBots);
             }
 
             if (GameManagers.numberPass < countPass)
@@ -418,7 +417,7 @@ public class EnemyMoveBot : Bot
             distance -= minDst;
         }
        
-        return (Vector2)movingPoint.position;
+        return movingPoint.position;
     }
 
 

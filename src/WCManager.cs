@@ -626,7 +626,7 @@ public class WCManager : MonoBehaviour
     //Конфиг для плей офф
     private int LevelConfig()
     {
-        int value = default(int);
+        int value = 0;
         switch (MainRoot.Instance.userConfig.wcStage)
         {
             // 1/8
@@ -1135,7 +1135,7 @@ public class WCManager : MonoBehaviour
         yield return new WaitForSecondsRealtime(0.33f);
         goalStaticText1.gameObject.SetActive(true);
         goalStaticText1.text = title;
-        goalStaticText1.DOColor(new Color32(255, 255, 255, 255), 0.17f).SetUpdate(true).SetUpdate(true);
+        goalStaticText1.DOColor(new Color32(255, 255, 255, 255), 0.17f).SetUpdate(true);
         goalStaticText1.transform.DOScale(new Vector3(1.2f, 1.2f, 1), 0.17f).SetEase(Ease.OutCubic).SetUpdate(true).OnComplete(() =>
         {
             goalStaticText1.transform.DOScale(new Vector3(1, 1, 1), 0.25f).SetEase(Ease.InCubic).SetUpdate(true);
@@ -1429,7 +1429,7 @@ public class WCManager : MonoBehaviour
                         secondChance = true;
                         timeSlider.value = timeSlider.maxValue;
                         playADS.gameObject.SetActive(false);
-                        adLoading.gameObject.SetActive(false);
+                        adLoading.SetActive(false);
                         playForCoins.gameObject.SetActive(true);
                         Defeat();
                         return;
@@ -1575,7 +1575,7 @@ public class WCManager : MonoBehaviour
         }
         // "00" rounds the value, so 9.6 shows as "10". A negative value at the end of the count
         // shows as "-00".
-        matchTimerText.text = string.Format("{0}", time.ToString("00"));
+        matchTimerText.text = time.ToString("00");
     }
 
     private void OnDestroy()
@@ -1792,8 +1792,6 @@ public class WCManager : MonoBehaviour
     /// </summary>
     private void PrepareChampionScreenshot(int place)
     {
-        var ccConfig = ServiceXML.Instance.GetCCConfigInfo(MainRoot.Instance.userConfig.levelStage);
-
         Sprite previewPlayer = ServiceSprites.Instance.GetTeamColoredPreviews().Find(q => q.name == MainRoot.Instance.userConfig.wcPlayerTeamId);
         if (previewPlayer == null)
         {

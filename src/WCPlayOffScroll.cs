@@ -74,9 +74,7 @@ public class WCPlayOffScroll : MonoBehaviour, IBeginDragHandler, IEndDragHandler
 	{
 		// A positive x means the finger moved right. That reveals earlier content, so targetValue
 		// decreases.
-		DragDirection dir = (dragVector.x > 0) ? DragDirection.Right : DragDirection.Left;
-
-        return dir;
+		return (dragVector.x > 0) ? DragDirection.Right : DragDirection.Left;
     }
 
     private enum DragDirection
@@ -92,8 +90,7 @@ public class WCPlayOffScroll : MonoBehaviour, IBeginDragHandler, IEndDragHandler
         {
             // SmoothDamp eases toward targetValue each frame, and yVelocity carries the speed
             // between frames. Skipping it while dragging lets ScrollRect follow the finger.
-            float newValue = Mathf.SmoothDamp(scroll.horizontalNormalizedPosition, targetValue, ref yVelocity, smoothTime);
-            scroll.horizontalNormalizedPosition = newValue;
+            scroll.horizontalNormalizedPosition = Mathf.SmoothDamp(scroll.horizontalNormalizedPosition, targetValue, ref yVelocity, smoothTime);
         }
     }
 
