@@ -1723,10 +1723,10 @@ public class CCManager : MonoBehaviour
 		CCConfig conf = ServiceXML.Instance.GetCCConfigInfo(MainRoot.Instance.userConfig.levelStage - (_scorePlayer > _scoreEnemy ? 1 : 0));
 		// The player's preview is searched in the normal team sprites first, then in the cup team
 		// sprites.
-		Sprite c = ServiceSprites.Instance.GetTeamColoredPreviews().Find(q => q.name == MainRoot.Instance.userConfig.ccPlayerTeamId);
-		if (c == null)
-			c = ServiceSprites.Instance.GetCrazyTeamColoredPreviews().Find(q => q.name == MainRoot.Instance.userConfig.ccPlayerTeamId);
-		player1Img.sprite = c;
+		Sprite previewPlayer = ServiceSprites.Instance.GetTeamColoredPreviews().Find(q => q.name == MainRoot.Instance.userConfig.ccPlayerTeamId);
+		if (previewPlayer == null)
+			previewPlayer = ServiceSprites.Instance.GetCrazyTeamColoredPreviews().Find(q => q.name == MainRoot.Instance.userConfig.ccPlayerTeamId);
+		player1Img.sprite = previewPlayer;
 
 		player2Img.sprite = ServiceSprites.Instance.GetCrazyTeamColoredPreviews().Find(q => q.name == conf.teamId);
 		if (MainRoot.Instance.userConfig.ccPlayerTeamId == conf.teamId)
@@ -1743,27 +1743,27 @@ public class CCManager : MonoBehaviour
 			flag2Img.sprite = ServiceSprites.Instance.GetFlag(conf.teamId + "Alt");
 		}
 
-		Team t = ServiceXML.Instance.teams.Find(t1 => t1.id == MainRoot.Instance.userConfig.ccPlayerTeamId);
-		CrazyTeam ct = ServiceXML.Instance.crazyTeams.Find(t1 => t1.id == MainRoot.Instance.userConfig.ccPlayerTeamId);
+		Team pTeam = ServiceXML.Instance.teams.Find(t => t.id == MainRoot.Instance.userConfig.ccPlayerTeamId);
+		CrazyTeam pCrazyTeam = ServiceXML.Instance.crazyTeams.Find(t => t.id == MainRoot.Instance.userConfig.ccPlayerTeamId);
 		if (MainRoot.Instance.userConfig.ccPlayerTeamId != conf.teamId)
 		{
-			CrazyTeam ct2 = ServiceXML.Instance.crazyTeams.Find(t1 => t1.id == conf.teamId);
-			team2Txt.text = ct2.name.ToUpper();
+			CrazyTeam eTeam = ServiceXML.Instance.crazyTeams.Find(t => t.id == conf.teamId);
+			team2Txt.text = eTeam.name.ToUpper();
 		}
 		else
 		{
-			CrazyTeam ct3 = ServiceXML.Instance.crazyTeams.Find(t1 => t1.id == conf.teamId + "Alt");
-			team2Txt.text = ct3.name.ToUpper();
+			CrazyTeam eTeam = ServiceXML.Instance.crazyTeams.Find(t => t.id == conf.teamId + "Alt");
+			team2Txt.text = eTeam.name.ToUpper();
 		}
 		// The team name comes from the normal team list when the id is found there, otherwise from
 		// the cup team list.
-		if (t == null)
+		if (pTeam == null)
 		{
-			team1Txt.text = ct.name.ToUpper();
+			team1Txt.text = pCrazyTeam.name.ToUpper();
 		}
 		else
 		{
-			team1Txt.text = t.name.ToUpper();
+			team1Txt.text = pTeam.name.ToUpper();
 		}
 
 		score1Txt.text = scorePlayer.ToString();
@@ -1773,23 +1773,23 @@ public class CCManager : MonoBehaviour
 	void PrepareChampionScreenshot()
 	{
 		CCConfig conf = ServiceXML.Instance.GetCCConfigInfo(MainRoot.Instance.userConfig.levelStage);
-		Sprite c = ServiceSprites.Instance.GetTeamColoredPreviews().Find(q => q.name == MainRoot.Instance.userConfig.ccPlayerTeamId);
-		if (c == null)
-			c = ServiceSprites.Instance.GetCrazyTeamColoredPreviews().Find(q => q.name == MainRoot.Instance.userConfig.ccPlayerTeamId);
-		player1ChImg.sprite = c;
+		Sprite previewPlayer = ServiceSprites.Instance.GetTeamColoredPreviews().Find(q => q.name == MainRoot.Instance.userConfig.ccPlayerTeamId);
+		if (previewPlayer == null)
+			previewPlayer = ServiceSprites.Instance.GetCrazyTeamColoredPreviews().Find(q => q.name == MainRoot.Instance.userConfig.ccPlayerTeamId);
+		player1ChImg.sprite = previewPlayer;
 
 		flag1ChImg.sprite = ServiceSprites.Instance.GetFlag(MainRoot.Instance.userConfig.ccPlayerTeamId);
 
-		Team t = ServiceXML.Instance.teams.Find(t1 => t1.id == MainRoot.Instance.userConfig.ccPlayerTeamId);
-		CrazyTeam ct = ServiceXML.Instance.crazyTeams.Find(t1 => t1.id == MainRoot.Instance.userConfig.ccPlayerTeamId);
+		Team pTeam = ServiceXML.Instance.teams.Find(t => t.id == MainRoot.Instance.userConfig.ccPlayerTeamId);
+		CrazyTeam pCrazyTeam = ServiceXML.Instance.crazyTeams.Find(t => t.id == MainRoot.Instance.userConfig.ccPlayerTeamId);
 
-		if (t == null)
+		if (pTeam == null)
 		{
-			team1ChTxt.text = ct.name.ToUpper();
+			team1ChTxt.text = pCrazyTeam.name.ToUpper();
 		}
 		else
 		{
-			team1ChTxt.text = t.name.ToUpper();
+			team1ChTxt.text = pTeam.name.ToUpper();
 		}
 
 		placeChTxt.text = LeanLocalization.GetTranslationText("ChampionShare");

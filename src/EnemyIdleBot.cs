@@ -56,16 +56,16 @@ public class EnemyIdleBot : Bot
 
     private void OnEnable()
     {
-        FreezeBuff.freezeBuffCollision += FreezeBuffFreezeBuffCollision;
+        FreezeBuff.freezeBuffCollision += Freeze;
     }
 
     private void OnDisable()
     {
         GameManagers.ballCollisionWall -= SetZeroNumberPass;
-        FreezeBuff.freezeBuffCollision -= FreezeBuffFreezeBuffCollision;
+        FreezeBuff.freezeBuffCollision -= Freeze;
     }
 
-    private void FreezeBuffFreezeBuffCollision()
+    private void Freeze()
     {
     }
 

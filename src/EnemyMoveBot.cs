@@ -118,7 +118,7 @@ public class EnemyMoveBot : Bot
 
     private void OnEnable()
     {
-        FreezeBuff.freezeBuffCollision += FreezeBuffFreezeBuffCollision;
+        FreezeBuff.freezeBuffCollision += Freeze;
     }
 
     private void OnDisable()
@@ -127,10 +127,10 @@ public class EnemyMoveBot : Bot
         EndlessManager.StartRoundGame -= StartRound;
         WCManager.StartRoundGame -= StartRound;
         CCManager.StartRoundGame -= StartRound;
-        FreezeBuff.freezeBuffCollision -= FreezeBuffFreezeBuffCollision;
+        FreezeBuff.freezeBuffCollision -= Freeze;
     }
 
-    private void FreezeBuffFreezeBuffCollision()
+    private void Freeze()
     {
         isMove = false;
         // A freeze stops walking for 5 seconds. A pass received during the freeze restarts walking

@@ -578,37 +578,37 @@ public class WCManager : MonoBehaviour
         int n = 0;
         for (int i = 0; i < GameManagers.instance.listPoints.Count; i++)
         {
-            var config20 = ServiceXML.Instance.WCGetCongfig(config);
+            var dictConf = ServiceXML.Instance.WCGetCongfig(config);
             // A point listed in zeroBotIds gets EnemyBotType20. Any other point draws its type by
             // weight from the stage config.
             var index = zeroBotIds.FindIndex(t => t == i);
 
-            string index20String = string.Empty;
-            GameObject teamObject = null;
+            string enemyType = string.Empty;
+            GameObject prefab = null;
             if (index == -1)
             {
-                index20String = ServiceWeightedRandom.From(config20).TakeOne("20");
-                teamObject = Resources.Load<GameObject>($"Prefabs/Enemy/EnemyBotType{index20String}");
+                enemyType = ServiceWeightedRandom.From(dictConf).TakeOne("20");
+                prefab = Resources.Load<GameObject>($"Prefabs/Enemy/EnemyBotType{enemyType}");
             }
             else
             {
-                teamObject = Resources.Load<GameObject>("Prefabs/Enemy/EnemyBotType20");
+                prefab = Resources.Load<GameObject>("Prefabs/Enemy/EnemyBotType20");
             }
 
-            GameObject spawnTeam = Instantiate(teamObject, GameManagers.instance.listPoints[i].position, Quaternion.identity);
+            GameObject bot = Instantiate(prefab, GameManagers.instance.listPoints[i].position, Quaternion.identity);
             // Only children that carry a Bot component are counted and named. Other children of
             // the prefab are left out of listBots.
-            for (int f = 0; f < spawnTeam.transform.childCount; f++)
+            for (int f = 0; f < bot.transform.childCount; f++)
             {
-                if (spawnTeam.transform.GetChild(f).GetComponent<Bot>() != null)
+                if (bot.transform.GetChild(f).GetComponent<Bot>() != null)
                 {
-                    spawnTeam.transform.GetChild(f).gameObject.name = "Enemy" + n;
-                    GameManagers.instance.listBots.Add(spawnTeam.transform.GetChild(f).gameObject);
+                    bot.transform.GetChild(f).gameObject.name = "Enemy" + n;
+                    GameManagers.instance.listBots.Add(bot.transform.GetChild(f).gameObject);
                     n++;
                 }
             }
             enemyContainer.transform.SetParent(GameManagers.instance.dynamicObjectContainer);
-            spawnTeam.transform.SetParent(enemyContainer.transform);
+            bot.transform.SetParent(enemyContainer.transform);
         }
 
         // Reversing makes listBots run from the last spawn point to the first. Bot numbering is
@@ -1263,8 +1263,8 @@ public class WCManager : MonoBehaviour
         if (MainRoot.Instance.userConfig.wcStage == 6)
         {
             // If player takes 1 or 2 place
-            int p = MainRoot.Instance.userConfig.wcPlayOffTeams.FindIndex(x => x.id == MainRoot.Instance.userConfig.wcPlayerTeamId);
-            if (p == 0 || p == 1)
+            int playOffIndex = MainRoot.Instance.userConfig.wcPlayOffTeams.FindIndex(x => x.id == MainRoot.Instance.userConfig.wcPlayerTeamId);
+            if (playOffIndex == 0 || playOffIndex == 1)
             {
                 MainRoot.Instance.userConfig.wcRewardIsReady = true;
                 MainRoot.Instance.userConfig.isFirstWin = true;
@@ -1282,7 +1282,7 @@ public class WCManager : MonoBehaviour
             {
                 endMatchPopup.SetActive(false);
                 // If player takes 1 or 2 place
-                if (p == 0 || p == 1)
+                if (playOffIndex == 0 || playOffIndex == 1)
                 {
                     winAnimation.PlayAnim(1);
                     ServiceGooglePlay.Instance.UnlockAchievement("YOUR_ACHIEVEMENT_ID_11");
@@ -1290,7 +1290,7 @@ public class WCManager : MonoBehaviour
                     currentPlace = 1;
                     StartCoroutine(TakeChampSS(1));
                 }
-                else if (p == 2 || p == 3)
+                else if (playOffIndex == 2 || playOffIndex == 3)
                 {
                     currentPlace = 3;
                     winAnimation.PlayAnim(3);
@@ -1448,8 +1448,8 @@ public class WCManager : MonoBehaviour
                         tweenDelay.AppendCallback(() =>
                         {
                             // If player takes 1 or 2 place
-                            int p = MainRoot.Instance.userConfig.wcPlayOffTeams.FindIndex(x => x.id == MainRoot.Instance.userConfig.wcPlayerTeamId);
-                            if (p == 0 || p == 1)
+                            int playOffIndex = MainRoot.Instance.userConfig.wcPlayOffTeams.FindIndex(x => x.id == MainRoot.Instance.userConfig.wcPlayerTeamId);
+                            if (playOffIndex == 0 || playOffIndex == 1)
                             {
                                 endMatchPopup.SetActive(false);
                                 currentPlace = 2;
@@ -1488,8 +1488,8 @@ public class WCManager : MonoBehaviour
                 tweenDelay.AppendCallback(() =>
                 {
                     // If player takes 1 or 2 place
-                    int p = MainRoot.Instance.userConfig.wcPlayOffTeams.FindIndex(x => x.id == MainRoot.Instance.userConfig.wcPlayerTeamId);
-                    if (p == 0 || p == 1)
+                    int playOffIndex = MainRoot.Instance.userConfig.wcPlayOffTeams.FindIndex(x => x.id == MainRoot.Instance.userConfig.wcPlayerTeamId);
+                    if (playOffIndex == 0 || playOffIndex == 1)
                     {
                         endMatchPopup.SetActive(false);
                         currentPlace = 2;
@@ -1800,10 +1800,10 @@ public class WCManager : MonoBehaviour
         player1ChImg.sprite = previewPlayer;
         flag1ChImg.sprite = ServiceSprites.Instance.GetFlag(MainRoot.Instance.userConfig.wcPlayerTeamId);
         Team pTeam = ServiceXML.Instance.teams.Find(t => t.id == MainRoot.Instance.userConfig.wcPlayerTeamId);
-        CrazyTeam eTeam = ServiceXML.Instance.crazyTeams.Find(t => t.id == MainRoot.Instance.userConfig.wcPlayerTeamId);
+        CrazyTeam pCrazyTeam = ServiceXML.Instance.crazyTeams.Find(t => t.id == MainRoot.Instance.userConfig.wcPlayerTeamId);
         if (pTeam == null)
         {
-            team1ChTxt.text = eTeam.name.ToUpper();
+            team1ChTxt.text = pCrazyTeam.name.ToUpper();
         }
         else
         {

@@ -14,7 +14,7 @@ public class WCPlayOffScroll : MonoBehaviour, IBeginDragHandler, IEndDragHandler
 	[SerializeField]
 	private ScrollRect scroll;
 
-	private float yVelocity;
+	private float scrollVelocity;
 	[SerializeField]
 	private float smoothTime = 0.1f;
 	private float targetValue;
@@ -88,9 +88,9 @@ public class WCPlayOffScroll : MonoBehaviour, IBeginDragHandler, IEndDragHandler
         // Make smooth sliding
         if (!isDragging)
         {
-            // SmoothDamp eases toward targetValue each frame, and yVelocity carries the speed
+            // SmoothDamp eases toward targetValue each frame, and scrollVelocity carries the speed
             // between frames. Skipping it while dragging lets ScrollRect follow the finger.
-            scroll.horizontalNormalizedPosition = Mathf.SmoothDamp(scroll.horizontalNormalizedPosition, targetValue, ref yVelocity, smoothTime);
+            scroll.horizontalNormalizedPosition = Mathf.SmoothDamp(scroll.horizontalNormalizedPosition, targetValue, ref scrollVelocity, smoothTime);
         }
     }
 
