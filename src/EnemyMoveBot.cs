@@ -401,9 +401,9 @@ public class EnemyMoveBot : Bot
 
         while (distance > minDst)
         {
-            // Each step moves 1/100 of a unit toward the current target. This equals minDst, so
-            // the loop's distance bookkeeping matches the movement.
-            movingPoint.position = movingPoint.position + (points[MovingPointNextNumber].position - movingPoint.position).normalized / 100;
+            // Each step moves minDst toward the current target, so the loop's distance bookkeeping
+            // matches the movement.
+            movingPoint.position = movingPoint.position + (points[MovingPointNextNumber].position - movingPoint.position).normalized * minDst;
 
             // The wrapped index getter makes the probe loop around the route like the real walk. A
             // target closer than 0.01 is not overshot, since the step lands within minDst.
